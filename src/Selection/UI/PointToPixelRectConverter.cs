@@ -1,0 +1,30 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+using ObsaDex.Win32;
+
+namespace Selection.UI
+{
+    public class PointToPixelRectConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (!(value is Rect) || value == null)
+            {
+                return DependencyProperty.UnsetValue;
+            }
+
+            Rect rect = (Rect)value;
+            ScaleUI.ConvertPointsToPixels(ref rect);
+
+            rect = new Rect(Math.Round(rect.Left), Math.Round(rect.Top), Math.Round(rect.Width), Math.Round(rect.Height));
+
+            return rect;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
