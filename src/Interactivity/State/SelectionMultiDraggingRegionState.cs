@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using Selection.UI;
-using WPFCommonControls.Utilities;
 using WPFCommonControls.ViewModels;
 using WPFCommonViewModel.Command;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Selection.UI;
-using WPFCommonControls.Utilities;
 using WPFCommonControls.ViewModels;
 using WPFCommonViewModel.Command;
 

@@ -1,5 +1,15 @@
 namespace Selection.UI
 {
+    public enum AspectRatio
+    {
+        AspectRatioNone = 0,
+        None = AspectRatioNone,
+        AspectRatioFreeform = AspectRatioNone,
+        AspectRatio1x1 = 1,
+        AspectRatio4x3 = 2,
+        AspectRatio16x9 = 3
+    }
+
     public static class AspectRatioExtensions
     {        
         public static int X(this AspectRatio enumValue)

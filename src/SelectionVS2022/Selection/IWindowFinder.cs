@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace Selection
+{
+	public interface IWindowFinder
+	{
+		void Refresh(int maxWindowDepthToSearch = 2);
+
+		WindowInfo GetWindowAtPoint(Point point);
+	}
+}

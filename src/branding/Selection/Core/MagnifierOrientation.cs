@@ -1,0 +1,10 @@
+namespace Selection.UI
+{
+    public enum MagnifierOrientation
+    {
+        // The magnifier sits above its text underlay
+        TopDown,
+        Above = TopDown,
+        BottomUp
+    }
+}

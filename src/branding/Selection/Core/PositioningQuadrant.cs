@@ -1,0 +1,11 @@
+namespace Selection.UI
+{
+    public enum PositioningQuadrant
+    {
+        NoQuadrant,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight
+    }
+}
