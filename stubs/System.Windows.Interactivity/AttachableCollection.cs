@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 
 namespace System.Windows.Interactivity
 {
-    public class AttachableCollection<T> : FreezableCollection<T>, IAttachedObject where T : DependencyObject, IAttachedObject
+    public class AttachableCollection<T> : FreezableCollection<T> where T : AttachedObject
     {
         public AttachableCollection()
         {

@@ -5,16 +5,7 @@ using System.Windows.Media.Animation;
 
 namespace System.Windows.Interactivity
 {
-    public interface IAttachedObject
-    {
-        DependencyObject AssociatedObject { get; }
-
-        void Attach(DependencyObject dependencyObject);
-
-        void Detach();
-    }
-
-    public abstract class AttachedObject : Animatable, IAttachedObject
+    public abstract class AttachedObject : Animatable
     {
         public DependencyObject AssociatedObject { get; private set; }
 

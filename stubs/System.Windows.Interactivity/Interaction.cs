@@ -21,7 +21,7 @@ namespace System.Windows.Interactivity
         }
 
         private static AttachableCollection<T> GetCollection<T>(DependencyObject obj, DependencyProperty property)
-            where T : DependencyObject, IAttachedObject
+            where T : AttachedObject
         {
             var collection = (AttachableCollection<T>)obj.GetValue(property);
             if (collection == null)
