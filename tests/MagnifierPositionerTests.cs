@@ -24,13 +24,14 @@ namespace Selection.Tests
             Assert.Equal(new Rect(390, 440, 100, 100), magnifier);
             Assert.Equal(new Rect(390, 490, 100, 75), underlay);
             Assert.Equal(new Point(410, 410), help.Location);
-            Assert.Equal(new Point(420, 546.5), dimensions.Location);
+            Assert.Equal(new Rect(420, 546.5, 40, 12), dimensions);
 
             // Near the left edge: right of and below the point
             Position(new Point(50, 400), NoAnchor, out orientation, out underlay, out magnifier, out help, out dimensions);
             Assert.Equal(MagnifierOrientation.TopDown, orientation);
             Assert.Equal(new Rect(60, 440, 100, 100), magnifier);
             Assert.Equal(new Point(60, 410), help.Location);
+            Assert.Equal(new Rect(90, 546.5, 40, 12), dimensions);
 
             // Near the bottom-left corner: right of and above the point
             Position(new Point(50, 700), NoAnchor, out orientation, out underlay, out magnifier, out help, out dimensions);
@@ -38,12 +39,14 @@ namespace Selection.Tests
             Assert.Equal(new Rect(60, 560, 100, 100), magnifier);
             Assert.Equal(new Rect(60, 535, 100, 75), underlay);
             Assert.Equal(new Point(60, 670), help.Location);
+            Assert.Equal(new Rect(90, 541.5, 40, 12), dimensions);
 
             // Near the bottom-right corner, where nothing else fits: left of and above the point
             Position(new Point(990, 790), NoAnchor, out orientation, out underlay, out magnifier, out help, out dimensions);
             Assert.Equal(MagnifierOrientation.BottomUp, orientation);
             Assert.Equal(new Rect(880, 650, 100, 100), magnifier);
             Assert.Equal(new Point(900, 760), help.Location);
+            Assert.Equal(new Rect(910, 631.5, 40, 12), dimensions);
         }
 
         [Fact]

@@ -106,7 +106,7 @@ namespace Selection.UI
                     crosshairsPoint.X - magnifierPadding.Width - magnifierSize.Width + (magnifierSize.Width - magnifierTextSize.Width) / 2,
                     crosshairsPoint.Y + helpTextSize.Height + helpPadding.Height + magnifierPadding.Height + magnifierSize.Height + (magnifierTextContainerHeight - magnifierTextSize.Height) / 2,
                     magnifierTextSize.Width,
-                    magnifierTextSize.Width);
+                    magnifierTextSize.Height);
                 outOrientation = MagnifierOrientation.TopDown;
 
                 outHelpTextRect = new Rect(
@@ -135,7 +135,7 @@ namespace Selection.UI
                     crosshairsPoint.X + magnifierPadding.Width + (magnifierSize.Width - magnifierTextSize.Width) / 2,
                     crosshairsPoint.Y + helpTextSize.Height + helpPadding.Height + magnifierPadding.Height + magnifierSize.Height + (magnifierTextContainerHeight - magnifierTextSize.Height) / 2,
                     magnifierTextSize.Width,
-                    magnifierTextSize.Width);
+                    magnifierTextSize.Height);
                 outOrientation = MagnifierOrientation.TopDown;
 
                 outHelpTextRect = new Rect(
@@ -164,7 +164,7 @@ namespace Selection.UI
                     crosshairsPoint.X + magnifierPadding.Width + (magnifierSize.Width - magnifierTextSize.Width) / 2,
                     crosshairsPoint.Y - helpTextSize.Height - helpPadding.Height - magnifierPadding.Height - magnifierSize.Height - magnifierTextContainerHeight + (magnifierTextContainerHeight - magnifierTextSize.Height) / 2,
                     magnifierTextSize.Width,
-                    magnifierTextSize.Width);
+                    magnifierTextSize.Height);
                 outOrientation = MagnifierOrientation.BottomUp;
 
                 outHelpTextRect = new Rect(
@@ -191,7 +191,7 @@ namespace Selection.UI
                     crosshairsPoint.X - magnifierPadding.Width - magnifierSize.Width + (magnifierSize.Width - magnifierTextSize.Width) / 2,
                     crosshairsPoint.Y - helpTextSize.Height - helpPadding.Height - magnifierPadding.Height - magnifierSize.Height - magnifierTextContainerHeight + (magnifierTextContainerHeight - magnifierTextSize.Height) / 2,
                     magnifierTextSize.Width,
-                    magnifierTextSize.Height + magnifierTextSize.Width);
+                    magnifierTextSize.Height);
                 outOrientation = MagnifierOrientation.BottomUp;
 
                 outHelpTextRect = new Rect(
