@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
@@ -31,6 +32,7 @@ namespace Selection.UI
         DrawingVisualEx _helpText;
         string _oldDimensionsText = String.Empty;
         MonitorAware.MonitorAware.Models.Scale _oldScale;
+        Color _oldPrimaryColor;
         string _oldHelpText = String.Empty;
         private Typeface _typefaceArial;
         private MagnifierOrientation? _oldOrientation;
@@ -84,6 +86,15 @@ namespace Selection.UI
 
         private void Magnifier_Loaded(object sender, RoutedEventArgs e)
         {
+            // Loaded again after Unloaded released the image visual: add the visuals back and read the image again.
+            if (_magnifierImage == null)
+            {
+                _magnifierImage = new DrawingVisualEx { BitmapScalingMode = BitmapScalingMode.NearestNeighbor, EdgeMode = EdgeMode.Unspecified };
+                foreach (Visual visual in new Visual[] { _magnifierUnderlay, _magnifierImage, _magnifierOverlay, _magnifierMiniCrosshairs, _dimensionsText, _helpText })
+                    _children.Add(visual);
+                BindingOperations.GetBindingExpressionBase(this, ImageProperty)?.UpdateTarget();
+            }
+
             _fadeSpeedTimer.Interval = TimeSpan.FromMilliseconds(50);
             _fadeSpeedTimer.Tick += _fadeSpeedTimer_Tick;
             _fadeSpeedTimer.Start();
@@ -96,7 +107,7 @@ namespace Selection.UI
                 _magnifierImage.Clear();
                 _children.RemoveRange(0, _children.Count);
                 _magnifierImage = null;
-                Image = null;
+                SetCurrentValue(ImageProperty, null);
             }
 
             _fadeSpeedTimer.Tick -= _fadeSpeedTimer_Tick;
@@ -126,6 +137,13 @@ namespace Selection.UI
             }
             else
             {
+                // A held fade-out would keep overriding the opacity: stop it.
+                if (_fadingIn != null)
+                {
+                    _storyboardFade.Stop(this);
+                    _fadingIn = null;
+                }
+
                 if (Opacity != 1.0)
                     Opacity = 1.0;
             }
@@ -313,6 +331,8 @@ namespace Selection.UI
 
             bool scaleChanged = _oldScale != magnifierScale;
             _oldScale = magnifierScale;
+            bool colorChanged = _oldPrimaryColor != PrimaryColor;
+            _oldPrimaryColor = PrimaryColor;
             
             // We need two positions. The position of the magnifier itself (since we're drawing it such that we have
             // a one-pixel border), and the position of the image within the magnifier.
@@ -463,7 +483,7 @@ namespace Selection.UI
             _magnifierImage.Offset = new Vector(magnifierImageRect.Left, magnifierImageRect.Top);
 
             // Set our grid overlay.
-            if (scaleChanged)
+            if (scaleChanged || colorChanged)
             {
                 dc = _magnifierOverlay.RenderOpen();
 
