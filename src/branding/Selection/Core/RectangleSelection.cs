@@ -95,6 +95,8 @@ namespace Selection.UI
         private void RectangleSelection_Unloaded(object sender, RoutedEventArgs e){
             if(_selectionImage != null){
                 _selectionImage.Clear();
+                _children.Remove(_selectionImage);
+                _selectionImage = null; // Drawn again on the next change
             }
 
             _storyboardAnts.Stop();
@@ -110,8 +112,10 @@ namespace Selection.UI
                 dashAnimation.RepeatBehavior = RepeatBehavior.Forever;
                 Storyboard.SetTarget(dashAnimation, this);
                 Storyboard.SetTargetProperty(dashAnimation, new PropertyPath(AnimatedOffsetProperty));
-                _storyboardAnts.Children.Add(dashAnimation);
-                _storyboardAnts.Freeze();
+                if(!_storyboardAnts.IsFrozen){ // Frozen on an earlier load, with its animation
+                    _storyboardAnts.Children.Add(dashAnimation);
+                    _storyboardAnts.Freeze();
+                }
                 _storyboardAnts.Begin();
                 _storyboardAntsBegun = true;
             }
