@@ -21,7 +21,7 @@ namespace Selection.UI
             System.Windows.Media.Imaging.BitmapSource regularImage = (System.Windows.Media.Imaging.BitmapSource)values[1];
             System.Windows.Media.Imaging.BitmapSource softwareImage = (System.Windows.Media.Imaging.BitmapSource)values[2];
 
-            if (!isSoftwareRendering)
+            if (isSoftwareRendering)
             {
                 return softwareImage;
             }
