@@ -19,6 +19,9 @@ namespace Selection.UI
         {
             AssociatedObject.Loaded -= AssociatedObject_Loaded;
             AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+            notifyAnimated?.Dispose();
+            notifyPower?.Dispose();
+            notifySoftwareRendering?.Dispose();
         }
 
         public Storyboard Storyboard

@@ -105,6 +105,14 @@ namespace Selection.UI
                 return;
             }
 
+            if (_associatedElement != null)
+            {
+                _associatedElement.Loaded -= _associatedElement_Loaded;
+                _associatedElement.Unloaded -= _associatedElement_Unloaded;
+                if (_associatedElementRoot != null)
+                    _associatedElement_Unloaded(_associatedElement, null);
+            }
+
             // This must happen last
             base.OnDetaching();
         }

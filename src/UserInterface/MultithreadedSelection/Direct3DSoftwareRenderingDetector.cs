@@ -26,10 +26,15 @@ namespace Selection.UI
                 IDirect3D9 direct3D = Direct3DCreate9(SdkVersion);                
 
                 D3DCAPS9 capabilities = new D3DCAPS9();
-                direct3D.GetDeviceCaps(D3DADAPTER_DEFAULT, D3DDEVTYPE.D3DDEVTYPE_HAL, ref capabilities);
-                int maxAdapters = direct3D.GetAdapterCount();
-
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(direct3D);
+                try
+                {
+                    direct3D.GetDeviceCaps(D3DADAPTER_DEFAULT, D3DDEVTYPE.D3DDEVTYPE_HAL, ref capabilities);
+                    int maxAdapters = direct3D.GetAdapterCount();
+                }
+                finally
+                {
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(direct3D);
+                }
 
                 bool nonSupportedVirtualScreenSize = virtualSize.Width > capabilities.MaxTextureWidth || virtualSize.Height > capabilities.MaxTextureHeight;
 

@@ -54,8 +54,9 @@ namespace Selection.UI
         {
             const int VALUE_FALSE = 0;
 
-            RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Avalon.Graphics");
-            int disableHWAcceleration = key != null ? (int)key.GetValue("DisableHWAcceleration", VALUE_FALSE) : VALUE_FALSE;            
+            int disableHWAcceleration;
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Avalon.Graphics"))
+                disableHWAcceleration = key != null ? (int)key.GetValue("DisableHWAcceleration", VALUE_FALSE) : VALUE_FALSE;            
 
             bool hasDisabledAcceleration = disableHWAcceleration != VALUE_FALSE;
 
