@@ -25,21 +25,19 @@ namespace Selection
 		{
 			_windows.Clear();
 			MaxWindowDepthToSearch = maxWindowDepthToSearch;
-			User32.EnumWindowsProc lpEnumFunc = EvalWindow;
-			User32.EnumWindows(lpEnumFunc, IntPtr.Zero);
+			User32.EnumWindows(EvalWindow, IntPtr.Zero);
 		}
 
 		private static string GetClassName(IntPtr window)
 		{
 			StringBuilder stringBuilder = new StringBuilder(255);
 			User32.GetClassName(window, stringBuilder, stringBuilder.Capacity);
-			string result = stringBuilder.ToString();
-			return result;
+			return stringBuilder.ToString();
 		}
 
 		private bool EvalWindow(IntPtr hWnd, IntPtr depth)
 		{
-			if (User32.IsWindowVisible(hWnd) && !User32.IsIconic(hWnd) && _windows.All((WindowInfo window) => (IntPtr)window.HWnd != hWnd))
+			if (User32.IsWindowVisible(hWnd) && !User32.IsIconic(hWnd) && _windows.All((WindowInfo window) => window.HWnd != hWnd))
 			{
 				if (NativeMethods.IsWindowCloaked(hWnd))
 				{
@@ -60,8 +58,7 @@ namespace Selection
 				if ((int)depth < MaxWindowDepthToSearch)
 				{
 					_parentWindows.Push(windowInfo);
-					User32.EnumWindowsProc lpEnumFunc = EvalWindow;
-					User32.EnumChildWindows(hWnd, lpEnumFunc, (IntPtr)depth + 1);
+					User32.EnumChildWindows(hWnd, EvalWindow, depth + 1);
 					_parentWindows.Pop();
 				}
 				_windows.Add(windowInfo);
@@ -105,20 +102,20 @@ namespace Selection
 
 		private static Rect GetWindowBounds(IntPtr hWnd)
 		{
-			bool flag = false;
+			bool succeeded = false;
 			RECT rect = default(RECT);
 			try
 			{
 				NativeMethods.DwmIsCompositionEnabled(out var pfEnabled);
 				if (pfEnabled)
 				{
-					flag = SystemCallSucceeded(NativeMethods.DwmGetWindowAttribute(hWnd, 9u, out rect, (uint)Marshal.SizeOf(typeof(RECT))));
+					succeeded = SystemCallSucceeded(NativeMethods.DwmGetWindowAttribute(hWnd, 9u, out rect, (uint)Marshal.SizeOf(typeof(RECT))));
 				}
 			}
 			catch (DllNotFoundException)
 			{
 			}
-			if (!flag)
+			if (!succeeded)
 			{
 				rect = GetNormalWindowBounds(hWnd);
 			}
@@ -127,8 +124,8 @@ namespace Selection
 
 		private static RECT GetNormalWindowBounds(IntPtr hWnd)
 		{
-			User32.GetWindowRect(hWnd, out var Rect);
-			return Rect;
+			User32.GetWindowRect(hWnd, out var rect);
+			return rect;
 		}
 
 		private static bool SystemCallSucceeded(IntPtr methodResult)
@@ -170,15 +167,14 @@ namespace Selection
 		private static bool IsPointInTitlebarAreaOfMicrosoftApps(WindowInfo windowInfo, Point point, out WindowInfo entireWindow)
 		{
 			entireWindow = null;
-			WindowInfo windowInfo2 = windowInfo.TopLevelParent;
-			if (WindowClassesWithSpecialTitlebars.Contains(windowInfo2.ClassName))
+			WindowInfo topLevelParent = windowInfo.TopLevelParent;
+			if (WindowClassesWithSpecialTitlebars.Contains(topLevelParent.ClassName))
 			{
-				int systemMetrics = User32.GetSystemMetrics(SystemMetric.SM_CYCAPTION);
-				double num = point.Y - windowInfo.Rect.Top;
-				bool flag = num <= (double)systemMetrics && num >= 0.0;
-				if (flag)
+				int captionHeight = User32.GetSystemMetrics(SystemMetric.SM_CYCAPTION);
+				double distanceFromTop = point.Y - windowInfo.Rect.Top;
+				if (distanceFromTop <= captionHeight && distanceFromTop >= 0.0)
 				{
-					entireWindow = windowInfo2;
+					entireWindow = topLevelParent;
 					return true;
 				}
 			}
@@ -187,16 +183,16 @@ namespace Selection
 
 		private static IntPtr GetWindowRgnInScreenCoords(IntPtr hWnd)
 		{
-			IntPtr intPtr = GDI32.CreateRectRgn(0, 0, 0, 0);
-			RegionType windowRgn = User32.GetWindowRgn(hWnd, intPtr);
-			if (windowRgn == RegionType.ERROR || windowRgn == RegionType.NULLREGION)
+			IntPtr region = GDI32.CreateRectRgn(0, 0, 0, 0);
+			RegionType regionType = User32.GetWindowRgn(hWnd, region);
+			if (regionType == RegionType.ERROR || regionType == RegionType.NULLREGION)
 			{
-				GDI32.DeleteObject(intPtr);
+				GDI32.DeleteObject(region);
 				return IntPtr.Zero;
 			}
-			User32.GetWindowRect(hWnd, out var Rect);
-			GDI32.OffsetRgn(intPtr, Rect.Left, Rect.Top);
-			return intPtr;
+			User32.GetWindowRect(hWnd, out var windowRect);
+			GDI32.OffsetRgn(region, windowRect.Left, windowRect.Top);
+			return region;
 		}
 
 		private static Rect CreateRect(double x, double y, double width, double height)

@@ -51,8 +51,7 @@ namespace Selection.State
 			{
 				try
 				{
-					UI.ScrollDirections windowScrollDirections = await base.Context.ScrollDetector.GetWindowScrollDirections(detectHandle);
-					scrollable = windowScrollDirections;
+					scrollable = await base.Context.ScrollDetector.GetWindowScrollDirections(detectHandle);
 					if (_viewModel.SelectionWindowHandle == detectHandle)
 					{
 						_viewModel.Scrolling.Scrollable = scrollable;
@@ -64,8 +63,7 @@ namespace Selection.State
 			}
 			if (base.Context.ObjectFinder != null && _viewModel.SelectionWindowHandle == detectHandle)
 			{
-				bool num = await base.Context.ObjectFinder.UpdateCacheForWindow(detectHandle);
-				bool finished = num;
+				bool finished = await base.Context.ObjectFinder.UpdateCacheForWindow(detectHandle);
 				if (finished)
 				{
 					UpdateSelectionAreaForWindowAtPoint(base.Context.CommonViewModel.SelectionPoint);
@@ -100,15 +98,15 @@ namespace Selection.State
 			{
 				rect = window.Rect;
 			}
-			Rect rect2 = base.Context.SelectionWindow.ScreenToWindow(rect);
-			if (rect2.Width == base.Context.ScreenFinder.VirtualScreenWidth && rect2.Height == base.Context.ScreenFinder.VirtualScreenHeight)
+			Rect rectInWindowCoords = base.Context.SelectionWindow.ScreenToWindow(rect);
+			if (rectInWindowCoords.Width == base.Context.ScreenFinder.VirtualScreenWidth && rectInWindowCoords.Height == base.Context.ScreenFinder.VirtualScreenHeight)
 			{
 				rect = base.Context.ScreenFinder.GetScreenRectFromPoint(point);
-				rect2 = base.Context.SelectionWindow.ScreenToWindow(rect);
+				rectInWindowCoords = base.Context.SelectionWindow.ScreenToWindow(rect);
 			}
 			_viewModel.SelectionAreaInPixels = new WPFCommonControls.ViewModels.RectangleViewModel(rect);
-			_viewModel.SelectionArea = new WPFCommonControls.ViewModels.RectangleViewModel(rect2);
-			if ((System.IntPtr)_viewModel.SelectionWindowHandle != window.HWnd)
+			_viewModel.SelectionArea = new WPFCommonControls.ViewModels.RectangleViewModel(rectInWindowCoords);
+			if (_viewModel.SelectionWindowHandle != window.HWnd)
 			{
 				_deferredWindowChangedTimer?.Stop();
 				_viewModel.SelectionWindowHandle = window.HWnd;

@@ -54,9 +54,9 @@ namespace Selection.State
 			Size minimum = base.Context.SelectionWindow.ScreenToWindow(MinimumSize);
 			rect.Width = System.Math.Max(minimum.Width, rect.Width);
 			rect.Height = System.Math.Max(minimum.Height, rect.Height);
-			Rect rect2 = base.Context.SelectionWindow.WindowToScreen(rect);
+			Rect rectInPixels = base.Context.SelectionWindow.WindowToScreen(rect);
 			_viewModel.SelectionArea = new WPFCommonControls.ViewModels.RectangleViewModel(rect);
-			_viewModel.SelectionAreaInPixels = new WPFCommonControls.ViewModels.RectangleViewModel(rect2);
+			_viewModel.SelectionAreaInPixels = new WPFCommonControls.ViewModels.RectangleViewModel(rectInPixels);
 		}
 
 		private void AdjustSelectionAreaForAspectRatioLocking(ref Rect rect, Point anchorPoint, Point pt)
@@ -66,8 +66,7 @@ namespace Selection.State
 				if (rect.Width > rect.Height)
 				{
 					rect.Height = rect.Width / UI.AspectRatioExtensions.Ratio(_viewModel.RegionLockingAspectRatio);
-					bool flag = pt.Y < anchorPoint.Y;
-					if (flag)
+					if (pt.Y < anchorPoint.Y)
 					{
 						rect.Y = anchorPoint.Y - rect.Height;
 					}
@@ -75,8 +74,7 @@ namespace Selection.State
 				else
 				{
 					rect.Width = rect.Height * UI.AspectRatioExtensions.Ratio(_viewModel.RegionLockingAspectRatio);
-					bool flag2 = pt.X < anchorPoint.X;
-					if (flag2)
+					if (pt.X < anchorPoint.X)
 					{
 						rect.X = anchorPoint.X - rect.Width;
 					}
@@ -103,18 +101,17 @@ namespace Selection.State
 			}
 			if (guidelineResolution != null)
 			{
-				Size size2 = guidelineResolution.Size;
-				Size windowGuidelineSize = base.Context.SelectionWindow.ScreenToWindow(size2);
-				bool num = pt.X < anchorPoint.X;
-				bool flag = pt.Y < anchorPoint.Y;
-				Rect rect = new Rect(num ? (anchorPoint.X - windowGuidelineSize.Width) : anchorPoint.X, flag ? (anchorPoint.Y - windowGuidelineSize.Height) : anchorPoint.Y, windowGuidelineSize.Width, windowGuidelineSize.Height);
-				bool flag2 = rect.X < 0.0 || rect.Top < 0.0 || rect.Right > base.Context.ScreenFinder.VirtualScreenWidth || rect.Bottom > base.Context.ScreenFinder.VirtualScreenHeight;
-				if (!flag2)
+				Size windowGuidelineSize = base.Context.SelectionWindow.ScreenToWindow(guidelineResolution.Size);
+				bool isLeftOfAnchor = pt.X < anchorPoint.X;
+				bool isAboveAnchor = pt.Y < anchorPoint.Y;
+				Rect rect = new Rect(isLeftOfAnchor ? (anchorPoint.X - windowGuidelineSize.Width) : anchorPoint.X, isAboveAnchor ? (anchorPoint.Y - windowGuidelineSize.Height) : anchorPoint.Y, windowGuidelineSize.Width, windowGuidelineSize.Height);
+				bool isOffScreen = rect.X < 0.0 || rect.Top < 0.0 || rect.Right > base.Context.ScreenFinder.VirtualScreenWidth || rect.Bottom > base.Context.ScreenFinder.VirtualScreenHeight;
+				if (!isOffScreen)
 				{
-					double num2 = guidelineResolution.DistanceFrom(size);
+					double distance = guidelineResolution.DistanceFrom(size);
 					if (_viewModel.Guidelines.IsLocked)
 					{
-						if (num2 > 20.0)
+						if (distance > 20.0)
 						{
 							_viewModel.Guidelines.IsLocked = false;
 						}
@@ -123,7 +120,7 @@ namespace Selection.State
 							selectionRect = rect;
 						}
 					}
-					else if (num2 < 4.0)
+					else if (distance < 4.0)
 					{
 						_viewModel.Guidelines.IsLocked = true;
 						selectionRect = rect;

@@ -44,8 +44,7 @@ namespace Selection.State
 			PointCollection pointCollection = new PointCollection();
 			for (int i = 0; i < windowPoints.Count; i++)
 			{
-				Point point = base.Context.SelectionWindow.WindowToScreen(windowPoints[i]);
-				pointCollection.Add(point);
+				pointCollection.Add(base.Context.SelectionWindow.WindowToScreen(windowPoints[i]));
 			}
 			return pointCollection;
 		}

@@ -48,8 +48,7 @@ namespace Selection.State
 
             // Get the window's rectangle and convert it to window coordinates
             WindowInfo window = Context.WindowFinder.GetWindowAtPoint(ptScreen);
-            Rect rectScreen = Rect.Empty;
-            rectScreen = window.Rect;
+            Rect rectScreen = window.Rect;
             Rect rectWindow = Context.SelectionWindow.ScreenToWindow(rectScreen);
 
             // don't select if tightly wrapping the desktop - allow screen selection instead

@@ -44,8 +44,7 @@ namespace Selection.TriggerActions
 			ICommand command = Command;
 			if (command != null)
 			{
-				object commandParameter = CommandParameter;
-				command.Execute(commandParameter);
+				command.Execute(CommandParameter);
 			}
 		}
 	}

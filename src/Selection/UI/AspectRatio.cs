@@ -57,7 +57,7 @@ namespace Selection.UI
                 case AspectRatio.AspectRatio1x1:
                 case AspectRatio.AspectRatio4x3:
                 case AspectRatio.AspectRatio16x9:
-                    return ((double)X(enumValue) / (double)Y(enumValue));
+                    return ((double)X(enumValue) / Y(enumValue));
                 default:
                     return 0.0;
             }

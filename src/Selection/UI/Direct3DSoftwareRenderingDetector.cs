@@ -38,8 +38,7 @@ namespace Selection.UI
 
                 bool nonSupportedVirtualScreenSize = virtualSize.Width > capabilities.MaxTextureWidth || virtualSize.Height > capabilities.MaxTextureHeight;
 
-                bool useSoftwareRendering = nonSupportedVirtualScreenSize;
-                return useSoftwareRendering;
+                return nonSupportedVirtualScreenSize;
             }
             catch (System.Exception)
             {

@@ -8,18 +8,18 @@ namespace Selection.UI
         AspectRatio _ratio;
         Size _resolution;
 
-        public GuidelineResolution(int X, int Y, AspectRatio ratio)
+        public GuidelineResolution(int width, int height, AspectRatio ratio)
         {
-            _resolution.Width = X;
-            _resolution.Height = Y;
+            _resolution.Width = width;
+            _resolution.Height = height;
             _ratio = ratio;
         }
 
         public double DistanceFrom(Size size)
         {
-            double X = Math.Abs(_resolution.Width - size.Width);
-            double Y = Math.Abs(_resolution.Height - size.Height);
-            return (X + Y);
+            double widthDistance = Math.Abs(_resolution.Width - size.Width);
+            double heightDistance = Math.Abs(_resolution.Height - size.Height);
+            return (widthDistance + heightDistance);
         }
 
         public AspectRatio AspectRatio

@@ -13,12 +13,12 @@ namespace Selection.UI
                 return string.Empty;
             }
 
-            GuidelineResolution gr = value as GuidelineResolution;
+            GuidelineResolution resolution = value as GuidelineResolution;
 
-            string temp = gr?.ToString();
-            string ratio = gr != null ? AspectRatioExtensions.GetString(gr.AspectRatio) : null;
+            string dimensions = resolution?.ToString();
+            string ratio = resolution != null ? AspectRatioExtensions.GetString(resolution.AspectRatio) : null;
 
-            return ratio + " (" + temp + ")";
+            return ratio + " (" + dimensions + ")";
         }
         
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -227,8 +227,7 @@ namespace Selection.UI
             if(_selectionImage == null && !SoftwareRenderingDetectionBehavior.GetIsSoftwareRendering(this)){
                 _selectionImage = new DrawingVisualEx();
                 using(drawDc = _selectionImage.RenderOpen()){
-                    var ptTrans = ScaleUI.PixelToPointTransform;
-                    var ptTransCopy = ptTrans.Clone();
+                    var ptTransCopy = ScaleUI.PixelToPointTransform.Clone();
                     ptTransCopy.Freeze();
                     drawDc.PushTransform(ptTransCopy);
                     drawDc.DrawImage(Image, new Rect(0, 0, ScaleUI.ConvertPointToPixelX(VirtualScreen.Width), ScaleUI.ConvertPointToPixelY(VirtualScreen.Height)));

@@ -6,7 +6,7 @@ namespace Selection.UI
     public class SelectionFreehandRegionViewModel : ViewModelBase
     {
         private SelectionCommonViewModel _common;
-        private ICommand _EnterDraggingRegionSelectionCommand;
+        private ICommand _enterDraggingRegionSelectionCommand;
         private ICommand _cancelSelectionCommand;
 
         public SelectionCommonViewModel Common
@@ -17,8 +17,8 @@ namespace Selection.UI
 
         public ICommand EnterDraggingRegionSelectionCommand
         {
-            get { return _EnterDraggingRegionSelectionCommand; }
-            set { SetProperty(ref _EnterDraggingRegionSelectionCommand, value); }
+            get { return _enterDraggingRegionSelectionCommand; }
+            set { SetProperty(ref _enterDraggingRegionSelectionCommand, value); }
         }
 
         public ICommand CancelSelectionCommand

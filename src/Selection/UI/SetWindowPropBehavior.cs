@@ -41,7 +41,7 @@ namespace Selection.UI
             if (wndMessage == WindowMessage.DESTROY)
             {
                 var interopHelper = new System.Windows.Interop.WindowInteropHelper(AssociatedObject);
-                IntPtr data = User32.RemoveProp(interopHelper.Handle, PropName);
+                User32.RemoveProp(interopHelper.Handle, PropName);
             }
 
             return IntPtr.Zero;

@@ -58,9 +58,7 @@ namespace Selection.UI
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Avalon.Graphics"))
                 disableHWAcceleration = key != null ? (int)key.GetValue("DisableHWAcceleration", VALUE_FALSE) : VALUE_FALSE;            
 
-            bool hasDisabledAcceleration = disableHWAcceleration != VALUE_FALSE;
-
-            return hasDisabledAcceleration;
+            return disableHWAcceleration != VALUE_FALSE;
         }
 
         protected override void OnAttached()
