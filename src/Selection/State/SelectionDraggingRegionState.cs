@@ -93,11 +93,11 @@ namespace Selection.State
 			Size size = base.Context.SelectionWindow.WindowToScreen(selectionRect.Size);
 			if (_viewModel.RegionLockingAspectRatio == UI.AspectRatio.None)
 			{
-				guidelineResolution = _guidelines.FindClosestResolutionByDistance(size, 0.2);
+				guidelineResolution = _guidelines.FindClosestResolutionByDistance(size, thresholdPercent);
 			}
 			else
 			{
-				guidelineResolution = _guidelines.FindClosestResolutionForLockedAspectRatio(size, _viewModel.RegionLockingAspectRatio, _viewModel.Guidelines.IsLocked ? 20 : 0);
+				guidelineResolution = _guidelines.FindClosestResolutionForLockedAspectRatio(size, _viewModel.RegionLockingAspectRatio, _viewModel.Guidelines.IsLocked ? unlockingThreshold : 0);
 			}
 			if (guidelineResolution != null)
 			{
@@ -111,7 +111,7 @@ namespace Selection.State
 					double distance = guidelineResolution.DistanceFrom(size);
 					if (_viewModel.Guidelines.IsLocked)
 					{
-						if (distance > 20.0)
+						if (distance > unlockingThreshold)
 						{
 							_viewModel.Guidelines.IsLocked = false;
 						}
@@ -120,7 +120,7 @@ namespace Selection.State
 							selectionRect = rect;
 						}
 					}
-					else if (distance < 4.0)
+					else if (distance < lockingThreshold)
 					{
 						_viewModel.Guidelines.IsLocked = true;
 						selectionRect = rect;

@@ -171,14 +171,14 @@ namespace Selection.UI
         private void EnsurePens(bool forceRecreate){
             if(_penDashed != null && _penDashedReverse != null && !forceRecreate)
                 return;
-            _penDashed = new Pen(new SolidColorBrush(PrimaryColor), 2);      
+            _penDashed = new Pen(new SolidColorBrush(PrimaryColor), BorderSize);      
             _penDashed.DashCap = PenLineCap.Flat;
             _penDashed.EndLineCap = PenLineCap.Flat;
             _penDashed.StartLineCap = PenLineCap.Flat;
             _penDashed.DashStyle = new DashStyle(new double[] { 4, 4 }, AnimatedOffset);
             _penDashed.Freeze();
 
-            _penDashedReverse = new Pen(new SolidColorBrush(PrimaryColor), 2);
+            _penDashedReverse = new Pen(new SolidColorBrush(PrimaryColor), BorderSize);
             _penDashedReverse.DashCap = PenLineCap.Flat;
             _penDashedReverse.EndLineCap = PenLineCap.Flat;
             _penDashedReverse.StartLineCap = PenLineCap.Flat;
