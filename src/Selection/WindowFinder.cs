@@ -16,7 +16,7 @@ namespace Selection
 
 		private readonly Stack<WindowInfo> _parentWindows = new Stack<WindowInfo>();
 
-		private static readonly string[] WindowClassesWithSpecialTitlebars = new string[7] { "OpusApp", "XLMAIN", "PP12FrameClass", "PPTFrameClass", "OMain", "rctrl_renwnd32", "IEFrame" };
+		private static readonly string[] WindowClassesWithSpecialTitlebars = new string[] { "OpusApp", "XLMAIN", "PP12FrameClass", "PPTFrameClass", "OMain", "rctrl_renwnd32", "IEFrame" };
 
 		private int MaxWindowDepthToSearch { get; set; } = 2;
 
